@@ -27,6 +27,7 @@ public class RisingScoreBubble : MonoBehaviour
         popImageCanvas.transform.Rotate(new Vector3(0f, 0.5f, 0f));
         transform.rotation = Quaternion.identity;
         timer.Timeout += OnTimerTimeout;
+        AddInitialImpulse();
 
         // A random animation speed keeps bubbles from swaying in step.
         animator.speed = Random.Range(0.2f, 0.6f);
