@@ -12,7 +12,6 @@ namespace UnityEngine
         public Color color { get; set; }
 
         public void SetFloat(string name, float value) => floats[name] = value;
-        public float GetFloat(string name) => floats[name];
     }
 
     /// <summary>Each renderer has a material of its own.</summary>
@@ -44,7 +43,6 @@ namespace UnityEngine
     [Flags]
     public enum RigidbodyConstraints
     {
-        None = 0,
         FreezeAll = 126,
     }
 

@@ -50,7 +50,7 @@ namespace UnityEngine
         }
 
         /// <summary>Host: sets a serialized field, as the inspector does.</summary>
-        public static T Set<T>(T target, string field, object value)
+        public static void Set(object target, string field, object value)
         {
             for (var type = target.GetType(); type != null; type = type.BaseType)
             {
@@ -58,7 +58,7 @@ namespace UnityEngine
                 if (info != null)
                 {
                     info.SetValue(target, value);
-                    return target;
+                    return;
                 }
             }
 

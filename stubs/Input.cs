@@ -15,12 +15,7 @@ namespace UnityEngine.InputSystem
 
     public class InputAction
     {
-        public string name { get; }
-
-        internal InputAction(string name)
-        {
-            this.name = name;
-        }
+        internal InputAction() { }
 
         public struct CallbackContext
         {
@@ -29,7 +24,6 @@ namespace UnityEngine.InputSystem
 
             public InputAction action { get; internal set; }
             public bool started => phase == InputActionPhase.Started;
-            public bool performed => phase == InputActionPhase.Performed;
             public bool canceled => phase == InputActionPhase.Canceled;
 
             public T ReadValue<T>() where T : struct => (T)value;
@@ -42,7 +36,7 @@ namespace UnityEngine.InputSystem
         private readonly Dictionary<string, InputAction> actions = new Dictionary<string, InputAction>();
 
         public InputAction this[string actionName] =>
-            actions.TryGetValue(actionName, out var action) ? action : actions[actionName] = new InputAction(actionName);
+            actions.TryGetValue(actionName, out var action) ? action : actions[actionName] = new InputAction();
     }
 
     public class PlayerInput : MonoBehaviour
