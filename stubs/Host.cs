@@ -1,5 +1,5 @@
-// A stand-in for Unity, not the engine: the part of the engine that runs the scripts. It wakes,
-// starts and updates them, steps their coroutines frame by frame, loads the scenes that the host
+// A stand-in for Unity, not the engine: the part of the engine that runs the scripts. It wakes
+// and starts them, steps their coroutines frame by frame, loads the scenes that the host
 // registers and copies objects. The host (the example and the tests) steps the frames and feeds
 // the pads' input through the calls marked "host" below; Unity has none of them.
 using System;
@@ -101,11 +101,6 @@ namespace UnityEngine
             {
                 behaviour.started = true;
                 Call(behaviour, "Start");
-            }
-
-            foreach (var behaviour in behaviours.Where(Runs))
-            {
-                Call(behaviour, "Update");
             }
 
             foreach (var behaviour in behaviours)
