@@ -69,14 +69,22 @@ public class LeaderBoard : MonoBehaviour
             {
                 var board = scoreboardContainers[startIndex + i];
                 var pos = board.localPosition;
-                // The loop exits before timer reaches fadeInDuration and never sets the exact
-                // visible height; a zero duration skips the slide.
                 pos.y = Mathf.Lerp(hiddenYPosition, visibleYPosition, timer / fadeInDuration);
                 board.localPosition = pos;
             }
 
             timer += Time.deltaTime;
             yield return null;
+        }
+
+        // The loop ends just short of the visible height, so it is set exactly here; a zero
+        // fadeInDuration jumps straight to it.
+        for (var i = 0; i < playersModel.PlayerCount; i++)
+        {
+            var board = scoreboardContainers[startIndex + i];
+            var pos = board.localPosition;
+            pos.y = visibleYPosition;
+            board.localPosition = pos;
         }
     }
 

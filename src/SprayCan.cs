@@ -118,12 +118,12 @@ public class SprayCan : MonoBehaviour
     private System.Collections.IEnumerator RotateCanRoutine(float targetAngle)
     {
         float timer = 0f;
-        // The z Euler angle reads back within 0 to 360, so a start of -shakeAngle lerps from the
-        // wrapped value.
+        // The z Euler angle reads back within 0 to 360, so the angle lerps the short way round
+        // from a start of -shakeAngle.
         var startAngle = canTransform.localRotation.eulerAngles.z;
         while (timer < shakeRotateDuration)
         {
-            float currentAngle = Mathf.Lerp(startAngle, targetAngle, timer / shakeRotateDuration);
+            float currentAngle = Mathf.LerpAngle(startAngle, targetAngle, timer / shakeRotateDuration);
             var rotation = canTransform.localRotation;
             rotation.eulerAngles = new Vector3(0f, -45f, currentAngle);
             canTransform.localRotation = rotation;

@@ -144,6 +144,7 @@ namespace UnityEngine
     public static class Mathf
     {
         public static float Lerp(float a, float b, float t) => a + (b - a) * Math.Clamp(t, 0f, 1f);
+        public static float LerpAngle(float a, float b, float t) => Lerp(a, a + ((b - a) % 360f + 540f) % 360f - 180f, t);
         public static int Min(int a, int b) => Math.Min(a, b);
         public static int Max(int a, int b) => Math.Max(a, b);
     }

@@ -46,6 +46,7 @@ public class JobTests
 
         Assert.Equal("2nd", Game.Text("Display 1"));
         Assert.Equal("1st", Game.Text("Display 2"));
+        Assert.Equal(0f, Game.Find("Scoreboard 1").transform.localPosition.y);
         Assert.Equal(1, Game.Player(0).LastMinigameScore);
         Assert.Equal(2, Game.Player(1).LastMinigameScore);
         Game.WaitFor(Scenes.ScoreScene);

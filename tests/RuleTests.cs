@@ -159,8 +159,18 @@ public class BubbleTests
     {
         Game.Start(players: 2);
         SceneManager.LoadScene(Scenes.ButtonMashing);
-        Game.Do("wait 10", "0 Button_A", "wait 5", "0 Button_A");
+        Host.Frame();
         var can = Game.Find("SprayCanContainer 1/SprayCan(Clone)");
+        var tilts = new List<float>();
+        for (var i = 0; i < 500; i++)
+        {
+            Host.Frame();
+            tilts.Add(Game.Find("SprayCanContainer 1/SprayCan(Clone)/Can").transform.localRotation.eulerAngles.z);
+        }
+
+        // The intro tilts the can by at most its shake angle of 15 either way.
+        Assert.All(tilts, tilt => Assert.True(tilt <= 15.01f || tilt >= 344.99f));
+        Game.Do("0 Button_A", "wait 5", "0 Button_A");
         Assert.Equal(1.4f, Game.Find("SprayCanContainer 1/SprayCan(Clone)/Bubble").transform.localScale.x, 3);
 
         var pops = 0;
