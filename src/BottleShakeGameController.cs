@@ -109,9 +109,9 @@ public class BottleShakeGameController : MonoBehaviour
         gameTimer.StartTimer();
     }
 
-    private void HandleOnPlayerAction(PlayerInput source, int playerid, InputAction.CallbackContext context)
+    private void HandleOnPlayerAction(PlayerInput source, int playerId, InputAction.CallbackContext context)
     {
-        var bottle = bottleInstances[playerid];
+        var bottle = bottleInstances[playerId];
         if (bottle.FlowedOver)
         {
             return;

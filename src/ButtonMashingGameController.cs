@@ -40,10 +40,10 @@ public class ButtonMashingGameController : MonoBehaviour
         int containerI = model.PlayerCount == 2 ? 1 : 0;
         for (int i = 0; i < model.PlayerCount; i++)
         {
-            var bottleInstance = Instantiate(sprayCanTemplate, sprayCanContainers[containerI + i]);
-            bottleInstance.Init(i);
-            bottleInstance.OnBubblePopped += HandleBubblePopped;
-            sprayCanInstances.Add(bottleInstance);
+            var canInstance = Instantiate(sprayCanTemplate, sprayCanContainers[containerI + i]);
+            canInstance.Init(i);
+            canInstance.OnBubblePopped += HandleBubblePopped;
+            sprayCanInstances.Add(canInstance);
         }
 
         leaderBoard.Init();
@@ -96,9 +96,9 @@ public class ButtonMashingGameController : MonoBehaviour
 
     }
 
-    private void HandleOnPlayerAction(PlayerInput source, int playerid, InputAction.CallbackContext context)
+    private void HandleOnPlayerAction(PlayerInput source, int playerId, InputAction.CallbackContext context)
     {
-        var can = sprayCanInstances[playerid];
+        var can = sprayCanInstances[playerId];
         if (can.BubblePopped)
         {
             return;

@@ -9,9 +9,9 @@ public class PlayerModel
     public int LastMinigameScore { get; set; }
     public PlayerInput Input { get; set; }
 
-    public void Init(int Id)
+    public void Init(int id)
     {
-        this.Id = Id;
+        Id = id;
         PlayerName = "";
         Score = 0;
     }

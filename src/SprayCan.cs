@@ -33,7 +33,7 @@ public class SprayCan : MonoBehaviour
     [SerializeField] private AudioSource audioSource;
 
     public event Action<int> OnBubblePopped;
-    private Coroutine defaltionRoutine;
+    private Coroutine deflationRoutine;
 
     private float inflationAmount;
     public void Init(int id)
@@ -71,9 +71,9 @@ public class SprayCan : MonoBehaviour
 
         if (inflationAmount >= 100f)
         {
-            // defaltionRoutine only exists once the intro ends; input is wired after the
+            // deflationRoutine only exists once the intro ends; input is wired after the
             // countdown, so it is set by then.
-            StopCoroutine(defaltionRoutine);
+            StopCoroutine(deflationRoutine);
             ToggleBubble(false);
             StartCoroutine(ShowBubblePopSpriteRoutine());
             BubblePopped = true;
@@ -146,7 +146,7 @@ public class SprayCan : MonoBehaviour
             yield return null;
         }
 
-        defaltionRoutine = StartCoroutine(DeflationRoutine());
+        deflationRoutine = StartCoroutine(DeflationRoutine());
     }
 
     private System.Collections.IEnumerator DeflationRoutine()
