@@ -164,9 +164,7 @@ public class Bottle : MonoBehaviour
 
         while (timer < shakeDuration)
         {
-            var localPos = bottleTransform.localPosition;
-            localPos = new Vector3(0f, Mathf.Lerp(startPos.y, targetPosition.y, timer / shakeDuration), Mathf.Lerp(startPos.z, targetPosition.x, timer / shakeDuration));
-            bottleTransform.localPosition = localPos;
+            bottleTransform.localPosition = new Vector3(0f, Mathf.Lerp(startPos.y, targetPosition.y, timer / shakeDuration), Mathf.Lerp(startPos.z, targetPosition.x, timer / shakeDuration));
             timer += Time.deltaTime;
             yield return null;
         }

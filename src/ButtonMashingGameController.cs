@@ -58,9 +58,9 @@ public class ButtonMashingGameController : MonoBehaviour
 
     private IEnumerator StartSequence()
     {
-        explanationPanel.gameObject.SetActive(true);
+        explanationPanel.SetActive(true);
         yield return new WaitForSeconds(5f);
-        explanationPanel.gameObject.SetActive(false);
+        explanationPanel.SetActive(false);
 
         bool first = true;
         foreach (var canInstance in sprayCanInstances)

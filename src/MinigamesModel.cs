@@ -16,7 +16,7 @@ public class MinigamesModel : Model
     {
         if (minigamePlayCounts == null)
         {
-            return minigameScenes[UnityEngine.Random.Range(0, minigameScenes.Count)];
+            return minigameScenes[Random.Range(0, minigameScenes.Count)];
         }
 
         // Starts at 100, so if every count is 100 or more, nothing qualifies and the choice falls
@@ -46,7 +46,7 @@ public class MinigamesModel : Model
             possibleScenes = new List<string>(minigameScenes);
         }
 
-        var minigameToPlay = possibleScenes[UnityEngine.Random.Range(0, possibleScenes.Count)];
+        var minigameToPlay = possibleScenes[Random.Range(0, possibleScenes.Count)];
 
         // Adds an entry for a scene chosen from the fallback list that has no count yet.
         if (!minigamePlayCounts.ContainsKey(minigameToPlay))

@@ -80,7 +80,7 @@ public class RisingScoreBubble : MonoBehaviour
         burstRoutine = StartCoroutine(BurstBubble());
     }
 
-    private System.Collections.IEnumerator BurstBubble()
+    private IEnumerator BurstBubble()
     {
         // The score is applied at the moment of the pop, before the half-second visual and the
         // destroy.

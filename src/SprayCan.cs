@@ -85,7 +85,7 @@ public class SprayCan : MonoBehaviour
     {
         bubbleTransform.gameObject.SetActive(visible);
     }
-    private System.Collections.IEnumerator PrepareSprayCanRoutine(Action onComplete)
+    private IEnumerator PrepareSprayCanRoutine(Action onComplete)
     {
         ToggleBubble(true);
         // Starts at zero scale so the intro can grow the bubble from nothing.
@@ -105,7 +105,7 @@ public class SprayCan : MonoBehaviour
         bubbleTransform.localScale = Vector3.one * scale;
     }
 
-    private System.Collections.IEnumerator ShakeCanRoutine()
+    private IEnumerator ShakeCanRoutine()
     {
         for (int i = 0; i < shakeCount; i++)
         {
@@ -115,7 +115,7 @@ public class SprayCan : MonoBehaviour
         yield return RotateCanRoutine(0);
     }
 
-    private System.Collections.IEnumerator RotateCanRoutine(float targetAngle)
+    private IEnumerator RotateCanRoutine(float targetAngle)
     {
         float timer = 0f;
         // The z Euler angle reads back within 0 to 360, so the angle lerps the short way round
@@ -136,7 +136,7 @@ public class SprayCan : MonoBehaviour
         canTransform.localRotation = correct;
     }
 
-    private System.Collections.IEnumerator ShowBubbleRoutine()
+    private IEnumerator ShowBubbleRoutine()
     {
         float timer = 0f;
         while (timer < bubbleInflateTime)
@@ -149,7 +149,7 @@ public class SprayCan : MonoBehaviour
         deflationRoutine = StartCoroutine(DeflationRoutine());
     }
 
-    private System.Collections.IEnumerator DeflationRoutine()
+    private IEnumerator DeflationRoutine()
     {
         while (true)
         {
@@ -165,13 +165,13 @@ public class SprayCan : MonoBehaviour
         }
     }
 
-    private System.Collections.IEnumerator ShowBubblePopSpriteRoutine()
+    private IEnumerator ShowBubblePopSpriteRoutine()
     {
-        bubblePopImage.gameObject.SetActive(true);
+        bubblePopImage.SetActive(true);
         Camera cam = FindObjectOfType<Camera>();
         bubblePopImage.transform.forward = cam.transform.forward;
         yield return new WaitForSeconds(bubblePopShowDuration);
-        bubblePopImage.gameObject.SetActive(false);
+        bubblePopImage.SetActive(false);
     }
 
     private void SetColor(Color color)
