@@ -65,7 +65,7 @@ public class LeaderBoard : MonoBehaviour
         var timer = 0f;
         while (timer < fadeInDuration)
         {
-            for (var i = 0; i < playersModel.PlayerCount; i++)
+            for (var i = ZERO; i < playersModel.PlayerCount; i++)
             {
                 var board = scoreboardContainers[startIndex + i];
                 var pos = board.localPosition;
@@ -79,7 +79,7 @@ public class LeaderBoard : MonoBehaviour
 
         // The loop ends just short of the visible height, so it is set exactly here; a zero
         // fadeInDuration jumps straight to it.
-        for (var i = 0; i < playersModel.PlayerCount; i++)
+        for (var i = ZERO; i < playersModel.PlayerCount; i++)
         {
             var board = scoreboardContainers[startIndex + i];
             var pos = board.localPosition;
